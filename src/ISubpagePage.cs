@@ -1,0 +1,4 @@
+public interface ISubpagePage
+{
+	void ShowSubpage(string subpageName);
+}
