@@ -67,6 +67,8 @@ namespace UnityEngine
 			later = new List<Action>();
 			foreach (Action action in now)
 				action();
+			// A load asked for outside a frame (while the host built a scene) happens before any Start.
+			LoadPendingScene();
 
 			List<MonoBehaviour> waiting;
 			while ((waiting = Live().Where(b => !b.started).ToList()).Count > 0)
@@ -92,14 +94,18 @@ namespace UnityEngine
 				pendingDestroy.RemoveAt(0);
 				DestroyNow(o);
 			}
-			if (pendingScene != null)
-			{
-				string scene = pendingScene;
-				pendingScene = null;
-				foreach (GameObject o in objects.Where(o => o.parentObject == null && !o.keep).ToList())
-					DestroyNow(o);
-				scenes[scene]();
-			}
+			LoadPendingScene();
+		}
+
+		private static void LoadPendingScene()
+		{
+			if (pendingScene == null)
+				return;
+			string scene = pendingScene;
+			pendingScene = null;
+			foreach (GameObject o in objects.Where(o => o.parentObject == null && !o.keep).ToList())
+				DestroyNow(o);
+			scenes[scene]();
 		}
 
 		private static int Order(MonoBehaviour b)
@@ -324,11 +330,11 @@ namespace UnityEngine
 			return value;
 		}
 
-		/// <summary>Clicks the visible button of that object name; false when there is none.</summary>
+		/// <summary>Clicks the visible button of that object name, the topmost where several are; false when there is none.</summary>
 		public static bool Click(string name)
 		{
 			Button button = objects.Where(o => o.name == name && o.activeInHierarchy).Select(o => o.GetComponent<Button>())
-				.FirstOrDefault(b => b != null && b.enabled && b.interactable && Clickable(b.gameObject));
+				.LastOrDefault(b => b != null && b.enabled && b.interactable && Clickable(b.gameObject));
 			if (button == null)
 				return false;
 			try { button.onClick.Invoke(); }
@@ -341,7 +347,7 @@ namespace UnityEngine
 
 		private static bool Point(string name, bool down)
 		{
-			GameObject target = objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy && Clickable(o));
+			GameObject target = objects.LastOrDefault(o => o.name == name && o.activeInHierarchy && Clickable(o));
 			if (target == null)
 				return false;
 			foreach (Component c in target.components.ToList())
