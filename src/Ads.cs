@@ -51,7 +51,7 @@ public class Ads : Singleton <Ads>, Kernel.IBackToMenu {
 	}
 
 	void Start () {
-		if (PlayerPrefs.GetInt ("premium", 0) == 1)
+		if (PlayerPrefs.GetInt ("premium", 0) == 1 || AppVersion.NoAds ())
 			SetPremium ();
 
 		Initialize ();

@@ -63,7 +63,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         // At startup the saved statistics re-grant milestone skins silently, passing alreadyHad as
         // true.
         CheckGamesPlayed(Singleton<Stats>.i.GetGamesPlayed(), true);
-        CheckHoopsPassedInEndless(Singleton<Stats>.i.GetTotalHoopsPassed(), true);
+        CheckHoopsPassedInEndless(Singleton<Stats>.i.GetTotalHoopsInEndless(), true);
         CheckCompletedChallenges(Challenge.GetCompleteAmount(), true);
         CheckMirrorCompletedChallenges(Challenge.GetMirrorCompleteAmount(), true);
         CheckDayStreak();

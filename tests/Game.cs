@@ -88,4 +88,23 @@ public static class Game
 			return false;
 		}, seconds);
 	}
+
+	/// <summary>Stops tapping until the ball crashes.</summary>
+	public static void Crash()
+	{
+		if (Kernel.i.GetState() == Kernel.State.Ready)
+			Host.Tap();
+		Assert.True(RunUntil(() => Kernel.i.GetState() == Kernel.State.GameOver));
+	}
+
+	/// <summary>From the menu: an endless game of at least that many hoops, ended for good.</summary>
+	public static void PlayEndless(int hoops)
+	{
+		Assert.True(Host.Click("Play"));
+		Host.Frame();
+		Assert.True(Play(() => Stats.i.GetLastHoopsPassed() >= hoops));
+		Crash();
+		Assert.True(Host.Click("No Thanks"));
+		Host.Frame();
+	}
 }
