@@ -117,7 +117,7 @@ public class AppVersion : MonoBehaviour {
 			PlayerPrefs.SetInt("Games Played", totalGames);
 		}
 		// Specific skins are only written when not unlocking all of them; "{name} state" 2 is the
-		// unlocked value here.
+		// New state, so they show as newly unlocked.
 		if(!unlockAllSkins && unlockSpecificSkins != null && unlockSpecificSkins.Length > 0)
 		{
 			foreach(string s in unlockSpecificSkins)

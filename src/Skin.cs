@@ -10,7 +10,7 @@ public class Skin : Multiton<Skin>, IPointerDownHandler, IPointerUpHandler, Kern
     /// State order matters: comparisons such as "&lt; New" and "&gt; Locked" treat every value
     /// after Locked as owned, so new states must be inserted with that ordering in mind.
     /// </summary>
-    public enum State { Hidden, Locked, Unlocked, New, Selected };
+    public enum State { Hidden, Locked, New, Unlocked, Selected };
     public enum SkinType { Ball, Wing, Hoop };
     public enum FireMode { BlackHighlight, ColorsHighlight, BlackAndWhiteHighlight, BlueHighlight };
 

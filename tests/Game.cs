@@ -24,7 +24,8 @@ public static class Game
 		if (prefs != null)
 			prefs();
 		Scenes.Start(args);
-		Host.Frame();
+		// A moment after the start: the first ads have loaded.
+		Host.Run(0.1f);
 	}
 
 	private static void ResetStatics(Assembly assembly)

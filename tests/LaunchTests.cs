@@ -52,8 +52,8 @@ public class LaunchTests
 		Game.Start(null, "version=UA", "totalGames=50", "totalHoopsInEndlessMode=1500", "unlockSpecificSkins=red,moon", "unlockNumberOfChallenges=5");
 
 		Assert.Equal(50, Stats.i.GetGamesPlayed());
-		Assert.Equal(Skin.State.Unlocked, Skin.Get("red").GetState());
-		Assert.Equal(Skin.State.Unlocked, Skin.Get("moon").GetState());
+		Assert.Equal(Skin.State.New, Skin.Get("red").GetState());
+		Assert.Equal(Skin.State.New, Skin.Get("moon").GetState());
 		Assert.Equal(Skin.State.Unlocked, Skin.Get("poolball").GetState());
 		// Challenge 1 is never forced; 5 gives 3, 3 and 1 to the next three.
 		Assert.Equal(new[] { -2, 3, 3, 1, -2 }, new[] { 1, 2, 3, 4, 5 }.Select(n => PlayerPrefs.GetInt("Challenge " + n, -2)));
