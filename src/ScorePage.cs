@@ -57,8 +57,14 @@ public class ScorePage : Page<ScorePage>, Kernel.INewGame, Kernel.IGameOver, Ker
 		Show();
 	}
 
+	/// <summary>
+	/// FinishLine also calls it on an endless continue, where there is nothing to show.
+	/// </summary>
 	public void ChallengeHoop(int swishes, int hoops)
 	{
+		if (Kernel.i.IsEndless())
+			return;
+
 		Challenge challenge = Kernel.i.GetChallenge();
 		string hoopsText = string.Format("{0} {1} / {2}", LanguageParser.GetTraduction("Hoops"), hoops, challenge.GetHoopCount());
 

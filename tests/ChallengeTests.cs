@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ChallengeTests
+public class ChallengeTests : GameTest
 {
 	private static Challenge Get(int number)
 	{

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class EndlessTests
+public class EndlessTests : GameTest
 {
 	[Fact]
 	public void TapsPassHoopsWithSwishStreaksUntilACrash()
@@ -21,7 +21,6 @@ public class EndlessTests
 
 		Game.Crash();
 		Assert.Contains("ContinueGroup: \"Continue?\" [Continue] [No Thanks]", Host.Show());
-		Assert.Empty(Host.exceptions);
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class FrameworkTests
+public class FrameworkTests : GameTest
 {
 	[Fact]
 	public void DispatchReachesHigherPrioritiesFirst()

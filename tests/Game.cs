@@ -8,6 +8,17 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
+/// A test fails when a script threw, as the engine logs it and goes on.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	public void Dispose()
+	{
+		Assert.Empty(Host.exceptions);
+	}
+}
+
+/// <summary>
 /// Starts the game as the start does, from the state of a new process, and drives it.
 /// </summary>
 public static class Game

@@ -3,7 +3,7 @@ using GameAnalyticsSDK;
 using UnityEngine;
 using Xunit;
 
-public class LaunchTests
+public class LaunchTests : GameTest
 {
 	[Fact]
 	public void FirstLaunchRollsAGroupOnce()

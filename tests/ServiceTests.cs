@@ -6,7 +6,7 @@ using GameAnalyticsSDK;
 using UnityEngine;
 using Xunit;
 
-public class ServiceTests
+public class ServiceTests : GameTest
 {
 	private static void QuickGame()
 	{

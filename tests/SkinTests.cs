@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SkinTests
+public class SkinTests : GameTest
 {
 	private static Skin.State State(string skin)
 	{

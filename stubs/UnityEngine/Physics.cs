@@ -38,8 +38,8 @@ namespace UnityEngine
 				}
 				else
 				{
-					Tell(a, "OnCollisionEnter2D", new Collision2D(b, a));
-					Tell(b, "OnCollisionEnter2D", new Collision2D(a, b));
+					Tell(a, "OnCollisionEnter2D", new Collision2D(b));
+					Tell(b, "OnCollisionEnter2D", new Collision2D(a));
 				}
 			}
 		}
@@ -115,9 +115,7 @@ namespace UnityEngine
 
 	public class Collision2D
 	{
-		internal Collision2D(Collider2D collider, Collider2D otherCollider) { this.collider = collider; this.otherCollider = otherCollider; }
+		internal Collision2D(Collider2D collider) { this.collider = collider; }
 		public Collider2D collider { get; private set; }
-		public Collider2D otherCollider { get; private set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 }
