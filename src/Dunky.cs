@@ -2,9 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// The player's ball: waits still until the first touch, then flaps on each touch, scores the
-/// current hoop's trigger and crashes on anything else solid or on a missed hoop.
+/// current hoop's trigger and crashes on anything else solid or on a missed hoop. Its priority puts
+/// it back before GameCamera follows it.
 /// </summary>
 [RequireComponent(typeof(Rigidbody2D), typeof(CircleCollider2D))]
+[Kernel.Priority(500)]
 public class Dunky : Singleton<Dunky>, Kernel.INewGame, Kernel.IContinue
 {
 	/// <summary>

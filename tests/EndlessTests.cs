@@ -31,6 +31,7 @@ public class EndlessTests : GameTest
 		Host.Frame();
 		Game.Play(() => Stats.i.GetLastHoopsPassed() >= 2);
 		Game.Crash();
+		Host.Run(2f);
 		Assert.Equal(Kernel.GameOverType.CanContinue, Dunky.i.GetGameOverType());
 
 		Assert.True(Host.Click("Continue"));
@@ -39,6 +40,7 @@ public class EndlessTests : GameTest
 		Assert.Equal(Kernel.State.Ready, Kernel.i.GetState());
 		Assert.Equal(1, Stats.i.GetSecondChances());
 		Assert.True(Dunky.i.GetPosition() < HoopSpawner.i.GetCurrentHoop().GetX());
+		Assert.Equal(Dunky.i.GetPosition() + GameCamera.BALL_OFFSET, GameCamera.i.transform.position.x, 3);
 
 		Assert.True(Game.Play(() => Stats.i.GetLastHoopsPassed() >= 3));
 		Game.Crash();
