@@ -422,11 +422,12 @@ public static class ChallengeParser
 	private static Dictionary<string, int> gt;
 	private static Dictionary<string, int> gu;
 	/// <summary>
-	/// Runs once per session; later calls do nothing even if the resource changed.
+	/// Runs once per scene's challenges; later calls do nothing even if the resource changed. A
+	/// scene loaded later holds new challenges, still without their data.
 	/// </summary>
 	public static void LoadChallenges()
 	{
-		if(loaded) return;
+		if(loaded && Challenge.Get("Challenge 1").saveID != "default_save_id") return;
 		TextAsset ta = (TextAsset)Resources.Load("challenges");
 		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 		doc.LoadXml(ta.text);

@@ -230,7 +230,9 @@ public class Skin : Multiton<Skin>, IPointerDownHandler, IPointerUpHandler, Kern
         {
             if (selected[skinType] != this)
             {
-                selected[skinType].SetState(State.Unlocked);
+                // The holder is gone when a scene loaded after this one was selected.
+                if (selected[skinType] != null)
+                    selected[skinType].SetState(State.Unlocked);
                 selected[skinType] = this;
             }
         }

@@ -62,6 +62,10 @@ public class LaunchTests : GameTest
 		Host.Frame();
 		Assert.Equal(ABTest.Group.Fever, ABTest.GetGroup());
 		Assert.Null(Object.FindObjectOfType<AppVersion>());
+		// The new scene's challenges and skins load as the first scene's did.
+		Assert.Equal(4, Challenge.Get("Challenge 9").GetHoopCount());
+		Assert.Equal(4, PlayerPrefs.GetInt("normal state"));
+		Assert.Equal(Skin.State.Selected, Skin.GetSelected(Skin.SkinType.Ball).GetState());
 	}
 
 	[Fact]
