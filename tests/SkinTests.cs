@@ -65,10 +65,15 @@ public class SkinTests : GameTest
 		Host.Frame();
 		Assert.Contains("[Skins] <pin> \"1\"", Host.Show());
 
+		Skin.Get("wingPink").Unlock(false);
+		Host.Click("OK");
 		Host.Click("Skins");
+		Assert.Contains("[Wing] \"Wing\" <pin> \"1\"", Host.Show());
 		Host.Click("Back");
 		Assert.Equal(Skin.State.Unlocked, State("red"));
-		Assert.DoesNotContain("[Skins] <pin>", Host.Show());
+		// The Wing tab was not shown, so its new skin stays new.
+		Assert.Equal(Skin.State.New, State("wingPink"));
+		Assert.Contains("[Skins] <pin> \"1\"", Host.Show());
 	}
 
 	[Fact]
