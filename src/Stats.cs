@@ -70,11 +70,6 @@ public class Stats : Singleton<Stats>, Kernel.INewGame, Kernel.IPassHoop, Kernel
 		return PlayerPrefs.GetInt("Games Played", 0);
 	}
 
-	public int GetTotalHoopsPassed()
-	{
-		return PlayerPrefs.GetInt("Total Hoops Passed", 0);
-	}
-
 	public int GetTotalHoopsInEndless()
 	{
 		return PlayerPrefs.GetInt("Total Hoops In Endless", 0);
