@@ -76,7 +76,6 @@ namespace UnityEngine
 		public Shader shader { get; private set; }
 
 		public void SetFloat(string name, float value) { properties[name] = value; }
-		public float GetFloat(string name) { return properties.TryGetValue(name, out object v) && v is float ? (float)v : 0f; }
 		public void SetInt(string name, int value) { properties[name] = (float)value; }
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
 		public Texture GetTexture(string name) { return properties.TryGetValue(name, out object v) ? v as Texture : null; }
