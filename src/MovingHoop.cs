@@ -39,6 +39,18 @@ public abstract class MovingHoop<T> : Hoop<T> where T : MovingHoop<T>
 		SetStartPosition(abstractHoop.startPosition == -1000.0f ? Random.Range(-1.0f, 1.0f) : abstractHoop.startPosition);
 	}
 
+	protected override void OnEnabled()
+	{
+		base.OnEnabled();
+		line.gameObject.SetActive(true);
+	}
+
+	protected override void OnDisabled()
+	{
+		base.OnDisabled();
+		line.gameObject.SetActive(false);
+	}
+
 	private static float RandomDirection()
 	{
 		return Random.value < 0.5f ? -1.0f : 1.0f;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,8 +7,19 @@ public class SkinUnlockedPage : Page<SkinUnlockedPage>
 	[SerializeField] private Image[] images;
 	[SerializeField] private Text descriptionText;
 
+	/// <summary>
+	/// Skins unlocked while the page is shown, each seen in turn as the one before is hidden.
+	/// </summary>
+	private Queue<System.Action> waiting = new Queue<System.Action>();
+
 	public void SetSkinUnlocked(Skin.SkinType type, Image[] elements, string description)
 	{
+		if (IsVisible())
+		{
+			waiting.Enqueue(() => SetSkinUnlocked(type, elements, description));
+			return;
+		}
+
 		for (int i = 0; i < images.Length; i++)
 		{
 			images[i].enabled = i < elements.Length;
@@ -17,5 +29,13 @@ public class SkinUnlockedPage : Page<SkinUnlockedPage>
 
 		descriptionText.text = LanguageParser.GetTraduction(description);
 		Show();
+	}
+
+	public override void Hide()
+	{
+		base.Hide();
+
+		if (waiting.Count > 0)
+			waiting.Dequeue()();
 	}
 }

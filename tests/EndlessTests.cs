@@ -76,17 +76,29 @@ public class EndlessTests : GameTest
 		Assert.True(Host.Click("Menu"));
 		Host.Run(1.5f);
 		Assert.Contains(string.Format("MainMenuPage: \"Best\" \"{0}\" \"Last\" \"{0}\"", score), Host.Show());
+		Assert.Contains(string.Format("BestScoreAnimation: \"<color=#ff8800>NEW BEST:</color> {0}\"", score), Host.Show());
 		ParticleSystem[] fireworks = Object.FindObjectOfType<BestScoreAnimation>().GetComponentsInChildren<ParticleSystem>();
 		Assert.True(fireworks.All(p => p.isPlaying));
 
+		AssertLinesOnlyOnHoopsInPlay();
+
 		Host.Click("Play");
 		Host.Frame();
+		AssertLinesOnlyOnHoopsInPlay();
 		Game.Crash();
 		Host.Click("No Thanks");
 		Host.Frame();
+		AssertLinesOnlyOnHoopsInPlay();
 		Assert.False(BestScoreAnimation.i.shouldPlay);
 		Assert.Equal(0, PlayerPrefs.GetInt("Last Score"));
 		Assert.Equal(score, PlayerPrefs.GetInt("Best Score"));
+	}
+
+	/// <summary>A moving hoop's track line is drawn only while its hoop is in play.</summary>
+	private static void AssertLinesOnlyOnHoopsInPlay()
+	{
+		foreach (SpriteRenderer line in Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.sprite.name == "line"))
+			Assert.True(line.transform.parent.GetComponentsInChildren<SpriteRenderer>().All(r => r.enabled));
 	}
 
 	[Fact]

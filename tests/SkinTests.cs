@@ -36,6 +36,17 @@ public class SkinTests : GameTest
 		Assert.Equal("green", Dunky.i.GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Equal(Skin.State.Unlocked, State("normal"));
 		Assert.Equal("wing", Skin.GetSelected(Skin.SkinType.Wing).Name);
+		// A long press on an owned skin reopens its page; a short one does not.
+		Host.Click("Ball");
+		foreach (float seconds in new[] { 0.3f, 0.6f })
+		{
+			Assert.False(SkinUnlockedPage.i.IsVisible());
+			Assert.True(Host.PointerDown("green"));
+			Host.Run(seconds);
+			Host.PointerUp("green");
+		}
+		Assert.Contains("SkinUnlockedPage: <green> \"Score 25 points\" [OK] [Share]", Host.Show());
+		Host.Click("OK");
 		Host.Click("Back");
 		Host.Click("Play");
 		Host.Frame();
@@ -54,16 +65,24 @@ public class SkinTests : GameTest
 	[Fact]
 	public void MilestoneUnlocksASkinWithItsPageAndTheMenuCounts()
 	{
-		Game.Start(() => PlayerPrefs.SetInt("Games Played", 29));
+		Game.Start(() =>
+		{
+			PlayerPrefs.SetInt("Games Played", 29);
+			PlayerPrefs.SetInt("Total Hoops In Endless", 999);
+		});
 		Assert.Contains("[Skins] [Premium]", Host.Show());
-		Game.PlayEndless(0);
+		Game.PlayEndless(1);
 
+		// Two skins unlocked by one game: each page is seen in turn.
 		Assert.Equal(Skin.State.New, State("red"));
 		Assert.Contains("SkinUnlockedPage: <red> \"Play 30 games\" [OK] [Share]", Host.Show());
 		Host.Click("OK");
+		Assert.Contains("SkinUnlockedPage: <poolball> \"Pass 1000 hoops in endless mode\" [OK] [Share]", Host.Show());
+		Host.Click("OK");
+		Assert.False(SkinUnlockedPage.i.IsVisible());
 		Host.Click("Menu");
 		Host.Frame();
-		Assert.Contains("[Skins] <pin> \"1\"", Host.Show());
+		Assert.Contains("[Skins] <pin> \"2\"", Host.Show());
 
 		Skin.Get("wingPink").Unlock(false);
 		Host.Click("OK");

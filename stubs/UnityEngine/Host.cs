@@ -81,6 +81,8 @@ namespace UnityEngine
 
 			Physics2D.Step(Time.deltaTime);
 			Call("Update");
+			foreach (Animation animation in Object.FindObjectsOfType<Animation>().Where(a => a.enabled))
+				animation.Step();
 			RunCoroutines(false);
 			Call("LateUpdate");
 			foreach (Camera camera in Object.FindObjectsOfType<Camera>().Where(c => c.enabled))
@@ -350,6 +352,9 @@ namespace UnityEngine
 			GameObject target = objects.LastOrDefault(o => o.name == name && o.activeInHierarchy && Clickable(o));
 			if (target == null)
 				return false;
+			// Like the event system, the press goes to the nearest object up the hierarchy that handles it.
+			while (target.parentObject != null && !target.components.Any(c => down ? c is IPointerDownHandler : c is IPointerUpHandler))
+				target = target.parentObject;
 			foreach (Component c in target.components.ToList())
 			{
 				if (down && c is IPointerDownHandler)

@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine's camera, sprites, materials, sound, animation and particles: state only, nothing drawn or heard.
+// Stand-in for UnityEngine's camera, sprites, materials, sound, animation and particles: state only, nothing drawn or heard; animation clips set their members.
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -98,7 +100,92 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		public bool Play() { return true; }
+		[SerializeField] private AnimationClip m_Clip;
+		private float startTime = -1f;
+
+		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
+
+		/// <summary>Plays the clip from its start; the host samples it each frame after Update.</summary>
+		public bool Play()
+		{
+			if (m_Clip == null)
+				return false;
+			startTime = Time.time;
+			return true;
+		}
+
+		internal void Step()
+		{
+			if (startTime < 0f)
+				return;
+			float time = Time.time - startTime;
+			if (time >= m_Clip.length)
+			{
+				time = m_Clip.length;
+				startTime = -1f;
+			}
+			m_Clip.Sample(gameObject, time);
+		}
+	}
+
+	public class AnimationClip : Object
+	{
+		private List<(string path, System.Type type, string property, AnimationCurve curve)> curves = new List<(string, System.Type, string, AnimationCurve)>();
+
+		internal float length { get { return curves.Count == 0 ? 0f : curves.Max(c => c.curve.keys.Last().time); } }
+
+		public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+		{
+			curves.Add((relativePath, type, propertyName, curve));
+		}
+
+		/// <summary>Sets each curve's serialized field on the component of its type at its path.</summary>
+		internal void Sample(GameObject root, float time)
+		{
+			foreach (var c in curves)
+			{
+				GameObject target = root;
+				foreach (string part in c.path.Split('/', System.StringSplitOptions.RemoveEmptyEntries))
+					target = target?.children.FirstOrDefault(o => o.name == part);
+				Component component = target?.GetComponent(c.type);
+				if (component == null)
+					continue;
+				for (System.Type t = component.GetType(); t != null; t = t.BaseType)
+				{
+					FieldInfo field = t.GetField(c.property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+					if (field != null)
+					{
+						field.SetValue(component, c.curve.Evaluate(time));
+						break;
+					}
+				}
+			}
+		}
+	}
+
+	public class AnimationCurve
+	{
+		internal Keyframe[] keys;
+
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+		/// <summary>Linear between keys, held before the first and after the last.</summary>
+		internal float Evaluate(float time)
+		{
+			if (time <= keys[0].time)
+				return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+				if (time <= keys[i].time)
+					return Mathf.Lerp(keys[i - 1].value, keys[i].value, (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+			return keys[keys.Length - 1].value;
+		}
+	}
+
+	public struct Keyframe
+	{
+		internal float time, value;
+
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	public class ParticleSystem : Component
