@@ -148,17 +148,9 @@ namespace UnityEngine
 				foreach (string part in c.path.Split('/', System.StringSplitOptions.RemoveEmptyEntries))
 					target = target?.children.FirstOrDefault(o => o.name == part);
 				Component component = target?.GetComponent(c.type);
-				if (component == null)
-					continue;
-				for (System.Type t = component.GetType(); t != null; t = t.BaseType)
-				{
-					FieldInfo field = t.GetField(c.property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-					if (field != null)
-					{
-						field.SetValue(component, c.curve.Evaluate(time));
-						break;
-					}
-				}
+				FieldInfo field = c.type.GetField(c.property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (component != null && field != null)
+					field.SetValue(component, c.curve.Evaluate(time));
 			}
 		}
 	}
