@@ -66,13 +66,15 @@ public static class ABTest {
 
 		float rand = UnityEngine.Random.value;
 
-		// Three 5% groups, 15% in all. The other 85% stay in None and are not written to prefs.
+		// Three 5% groups, 15% in all. The other 85% are stored as None.
 		if (rand < 0.05f) {
 			SetGroup (Group.Control);
 		} else if (rand < 0.1f) {
 			SetGroup (Group.Fever);
 		} else if (rand < 0.15f) {
 			SetGroup (Group.Collectables);
+		} else {
+			SetGroup (Group.None);
 		}
 
 		InstantiateAnalyticsObjects ();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;
@@ -473,15 +474,15 @@ public static class ChallengeParser
 					break;
 
 					case "scrollSpeed":
-					chal.defaultScrollSpeed = float.Parse(var.Attributes["value"].Value);
+					chal.defaultScrollSpeed = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "gravity":
-					chal.defaultGravity = float.Parse(var.Attributes["value"].Value);
+					chal.defaultGravity = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "flapForce":
-					chal.defaultFlapForce = float.Parse(var.Attributes["value"].Value);
+					chal.defaultFlapForce = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "continue":
@@ -538,11 +539,11 @@ public static class ChallengeParser
 					break;
 
 					case "timeScale":
-					chal.defaultTimeScale = float.Parse(var.Attributes["value"].Value);
+					chal.defaultTimeScale = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "finishDistance":
-					chal.finishDistance = float.Parse(var.Attributes["value"].Value);
+					chal.finishDistance = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "hoop":
@@ -571,31 +572,31 @@ public static class ChallengeParser
 			switch(att.Name)
 			{
 				case "height":
-				hoop.height = float.Parse(att.Attributes["value"].Value);
+				hoop.height = float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture);
 				break;
 
 				case "angle":
-				hoop.angle = float.Parse(att.Attributes["value"].Value);
+				hoop.angle = float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture);
 				break;
 
 				case "width":
-				hoop.width = float.Parse(att.Attributes["value"].Value);
+				hoop.width = float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture);
 				break;
 
 				case "speed":
-				hoop.speed = float.Parse(att.Attributes["value"].Value);
+				hoop.speed = float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture);
 				break;
 
 				case "distance":
-				hoop.distance = float.Parse(att.Attributes["value"].Value);
+				hoop.distance = float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture);
 				break;
 
 				case "bound":
-				hoop.bound = float.Parse(att.Attributes["value"].Value);
+				hoop.bound = float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture);
 				break;
 
 				case "startPosition":
-				hoop.startPosition = float.Parse(att.Attributes["value"].Value);
+				hoop.startPosition = float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture);
 				break;
 
 				case "startDirection":
@@ -607,19 +608,19 @@ public static class ChallengeParser
 				break;
 
 				case "scrollSpeed":
-				hoop.AddTrigger(new ChallengeVolatileProperty("scrollSpeed", float.Parse(att.Attributes["value"].Value)));
+				hoop.AddTrigger(new ChallengeVolatileProperty("scrollSpeed", float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture)));
 				break;
 
 				case "gravity":
-				hoop.AddTrigger(new ChallengeVolatileProperty("gravity", float.Parse(att.Attributes["value"].Value)));
+				hoop.AddTrigger(new ChallengeVolatileProperty("gravity", float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture)));
 				break;
 
 				case "flapForce":
-				hoop.AddTrigger(new ChallengeVolatileProperty("flapForce", float.Parse(att.Attributes["value"].Value)));
+				hoop.AddTrigger(new ChallengeVolatileProperty("flapForce", float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture)));
 				break;
 				
 				case "timeScale":
-				hoop.AddTrigger(new ChallengeVolatileProperty("timeScale", float.Parse(att.Attributes["value"].Value)));
+				hoop.AddTrigger(new ChallengeVolatileProperty("timeScale", float.Parse(att.Attributes["value"].Value, CultureInfo.InvariantCulture)));
 				break;
 			}
 		}

@@ -45,9 +45,8 @@ public class CustomAnalytics : Singleton<CustomAnalytics>, Kernel.INewGame, Kern
 	{
 		Tenjin instance = Tenjin.getInstance("YOUR_TENJIN_API_KEY");
 
-		// Every purchase is reported with quantity 1 and a fixed "$" currency, whatever the store
-		// locale.
-		instance.Transaction (product, "$", 1, price, null, null, null);
+		// Every purchase is reported with quantity 1 in US dollars, as the store's prices are.
+		instance.Transaction (product, "USD", 1, price, null, null, null);
 
 		ABTest.Purchased (product, price);
 	}

@@ -282,7 +282,8 @@ public class GameCamera : Singleton<GameCamera>, Kernel.INewGame, Kernel.IGameOv
             // The view grows so the area left above the banner keeps about 9.7 units. Example: a
             // screen 1920 high with a 150 px banner gives 9.7 * 1920 / 1770 ≈ 10.52.
             orthoSize = 9.7f * Screen.height / (Screen.height - height);
-            // The camera moves by half the banner height in world units.
+            SetOrthographicSize(orthoSize);
+            // The camera moves by half the banner height in world units, at the new size.
             offset = -PixelUnitToWorldUnit(height * 0.5f);
         }
         else

@@ -12,6 +12,11 @@ public class GreyScale : MonoBehaviour
 		material = new Material(shader);
 	}
 
+	void OnDestroy()
+	{
+		DestroyImmediate(material);
+	}
+
 	void OnRenderImage (RenderTexture source, RenderTexture destination)
 	{
 		material.SetFloat("_Rate", rate);

@@ -262,8 +262,8 @@ public abstract class Hoop<T> : RecyclableMonoBehaviour<T>, IHoop where T : Hoop
 		}
 
 		// The upper half maps to 0..-44.9 at 10-degree steps; e.g. sample 0.9, factor 1 gives
-		// -17.96, rounded to -20.
-		sample = -(sample - 0.5f) * factor * maxBackAngle;
+		// -35.92, rounded to -40.
+		sample = -(sample - 0.5f) * 2 * factor * maxBackAngle;
 		return Mathf.Round(sample / angleBackResolution) * angleBackResolution;
 	}
 

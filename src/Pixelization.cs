@@ -13,6 +13,11 @@ public class Pixelization : MonoBehaviour
 		material = new Material(shader);
 	}
 
+	void OnDestroy()
+	{
+		DestroyImmediate(material);
+	}
+
 	void OnRenderImage (RenderTexture source, RenderTexture destination)
 	{
 		Graphics.Blit (source, destination, material);

@@ -59,7 +59,6 @@ public class Share : Singleton<Share>
 
 	public string GetStoreLink()
 	{
-		// Always returns the Android link on every platform.
-		return ANDROID_STORE_LINK;
+		return Application.platform == RuntimePlatform.IPhonePlayer ? IOS_STORE_LINK : ANDROID_STORE_LINK;
 	}
 }

@@ -88,7 +88,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
 
             CheckLastNonSwishHoopStreak(Singleton<Stats>.i.GetLastHighestNonSwishStreak());
         }
-        else if (type == Kernel.GameOverType.Fail)
+        else if (type == Kernel.GameOverType.Success)
         {
             CheckCompletedChallenges(Challenge.GetCompleteAmount(), false);
             CheckMirrorCompletedChallenges(Challenge.GetMirrorCompleteAmount(), false);

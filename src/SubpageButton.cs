@@ -39,6 +39,11 @@ public class SubpageButton : MonoBehaviour
 		subpages[iParentPage].Add(this);
 	}
 
+	private void OnDestroy()
+	{
+		subpages[iParentPage].Remove(this);
+	}
+
 	private void Start()
 	{
 		// Run in Start so every sibling has registered in Awake before the default tab is

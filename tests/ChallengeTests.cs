@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using GameAnalyticsSDK;
 using UnityEngine;
@@ -57,11 +58,17 @@ public class ChallengeTests : GameTest
 	[Fact]
 	public void ChallengePlayedToItsFinishLineIsCompletedPerMode()
 	{
-		Game.Start();
+		Game.Start(() =>
+		{
+			for (int n = 2; n <= 15; n++)
+				PlayerPrefs.SetInt("Challenge " + n, 1);
+		});
 		Host.Click("Challenges");
 		PlayToTheEnd("1");
 		Assert.Equal(Kernel.State.GameOver, Kernel.i.GetState());
 		Assert.Equal(1, PlayerPrefs.GetInt("Challenge 1"));
+		// The fifteenth completed challenge unlocks blue.
+		Assert.Equal(Skin.State.New, Skin.Get("blue").GetState());
 		Assert.Contains("Progression Complete Challenge 1", GameAnalytics.events);
 		Assert.Contains("\"CHALLENGE COMPLETE!\"", Host.Show());
 
@@ -115,7 +122,19 @@ public class ChallengeTests : GameTest
 	[Fact]
 	public void ParserReadsSwishConditionsContinueAndTriggers()
 	{
-		Game.Start();
+		// On a device whose numbers use a decimal comma.
+		CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		culture.NumberFormat.NumberDecimalSeparator = ",";
+		culture.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = culture;
+		try
+		{
+			Game.Start();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		}
 
 		Assert.True(Get(12).IsEqualSwish());
 		Assert.Equal(2, Get(12).GetSwishesNeeded());

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using GameAnalyticsSDK;
 using UnityEngine;
@@ -8,12 +9,20 @@ public class LaunchTests : GameTest
 	[Fact]
 	public void FirstLaunchRollsAGroupOnce()
 	{
-		Game.Start();
+		string file = Path.GetTempFileName();
+		File.Delete(file);
+		Game.Start(() => PlayerPrefs.UseFile(file));
 		ABTest.Group group = ABTest.GetGroup();
 
 		Assert.Contains("Design First Time:App Launched", GameAnalytics.events);
-		Assert.Equal(group != ABTest.Group.None, PlayerPrefs.HasKey("ABTest Group"));
+		Assert.Equal("Fever (1.3):" + group, PlayerPrefs.GetString("ABTest Group"));
 		Assert.Equal(group == ABTest.Group.None, Object.FindObjectOfType<AppVersion>() != null);
+
+		// A relaunch keeps the stored group, None too, and is no new install.
+		Game.Start(() => { PlayerPrefs.UseFile(file); Random.InitState(2); });
+		File.Delete(file);
+		Assert.Equal(group, ABTest.GetGroup());
+		Assert.DoesNotContain("Design First Time:App Launched", GameAnalytics.events);
 	}
 
 	[Fact]

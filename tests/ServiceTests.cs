@@ -35,6 +35,7 @@ public class ServiceTests : GameTest
 		Assert.Equal(10f, camera.orthographicSize);
 		Assert.Equal(1, PlayerPrefs.GetInt("premium"));
 		Assert.Contains("Business USD 349 Premium", GameAnalytics.events);
+		Assert.Contains(Tenjin.calls, call => call.StartsWith("Transaction Premium USD3.49"));
 		Assert.Equal("You are now a premium user!", MobileNativeAlert.lastTitle);
 
 		for (int i = 0; i < 6; i++)
@@ -161,10 +162,13 @@ public class ServiceTests : GameTest
 		Host.PressKey(KeyCode.P);
 		Host.Frame();
 		Assert.Contains("scored 42", MobileNativeShare.lastMessage);
+		Assert.Contains("apps/details", MobileNativeShare.lastMessage);
 
+		Application.platform = RuntimePlatform.IPhonePlayer;
 		Assert.True(Host.Click("Share"));
 		Host.Frame();
 		Assert.Contains("Check my stats", MobileNativeShare.lastMessage);
+		Assert.EndsWith("store.example/app/flappy-dunk", MobileNativeShare.lastMessage);
 		Assert.Contains("Design Shared", GameAnalytics.events);
 	}
 

@@ -56,10 +56,15 @@ namespace UnityEngine
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
+	public enum RuntimePlatform { LinuxPlayer, IPhonePlayer }
+
 	public static class Application
 	{
 		/// <summary>Set by a test to go offline.</summary>
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+		/// <summary>Set by a test to run as an iPhone.</summary>
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
 		public static SystemLanguage systemLanguage
 		{

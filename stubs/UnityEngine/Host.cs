@@ -241,7 +241,12 @@ namespace UnityEngine
 				c.gameObject.components.Remove(c);
 				return;
 			}
-			GameObject o = (GameObject)target;
+			GameObject o = target as GameObject;
+			if (o == null)
+			{
+				target.destroyed = true;
+				return;
+			}
 			if (o.parentObject != null)
 				o.parentObject.children.Remove(o);
 			List<GameObject> all = new List<GameObject>();
