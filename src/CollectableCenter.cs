@@ -1,7 +1,6 @@
 using UnityEngine;
 using EasyMobile;
 using UnityEngine.UI;
-using I2.Loc;
 
 [RequireComponent(typeof(AudioSource))]
 public class CollectableCenter : Singleton<CollectableCenter>, Kernel.INewGame, Kernel.IStartGame, Kernel.IGameOver, Kernel.IBackToMenu {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using I2.Loc;
 
 [RequireComponent(typeof(BoxCollider2D))]
 public class FinishLine : Singleton<FinishLine>, Kernel.INewGame, Kernel.IPassHoop, Kernel.IGameOver, Kernel.IContinue {

@@ -157,12 +157,6 @@ namespace UnityEngine.SceneManagement
 	}
 }
 
-namespace UnityEngine.Assertions
-{
-	/// <summary>Named by a using in the first commit; no member is called.</summary>
-	public static class Assert { }
-}
-
 namespace UnityEngine.SocialPlatforms
 {
 	public interface IScore

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Transform and RectTransform: 2D placement (rotation about z only).
-using System;
 
 namespace UnityEngine
 {
