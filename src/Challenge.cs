@@ -485,7 +485,7 @@ public static class ChallengeParser
 					break;
 
 					case "continue":
-					chal.hasContinue = var.Attributes["value"].Value == "true" ? true : false;
+					chal.hasContinue = var.Attributes["value"].Value == "true";
 					break;
 
 					// The first character is always dropped: "=3" gives Equal 3, any other prefix
@@ -500,23 +500,23 @@ public static class ChallengeParser
 					break;
 
 					case "pixel":
-					chal.pixel = var.Attributes["value"].Value == "true" ? true : false;
+					chal.pixel = var.Attributes["value"].Value == "true";
 					break;
 
 					case "narrow":
-					chal.narrow = var.Attributes["value"].Value == "true" ? true : false;
+					chal.narrow = var.Attributes["value"].Value == "true";
 					break;
 
 					case "gravityCentered":
-					chal.gravityCentered = var.Attributes["value"].Value == "true" ? true : false;
+					chal.gravityCentered = var.Attributes["value"].Value == "true";
 					break;
 
 					case "flapCentered":
-					chal.flapCentered = var.Attributes["value"].Value == "true" ? true : false;
+					chal.flapCentered = var.Attributes["value"].Value == "true";
 					break;
 
 					case "invisible":
-					chal.invisible = var.Attributes["value"].Value == "true" ? true : false;
+					chal.invisible = var.Attributes["value"].Value == "true";
 					break;
 
 					case "mirror":
@@ -603,7 +603,7 @@ public static class ChallengeParser
 				break;
 
 				case "fromRight":
-				hoop.fromRight = att.Attributes["value"].Value == "true" ? true : false;
+				hoop.fromRight = att.Attributes["value"].Value == "true";
 				break;
 
 				case "scrollSpeed":

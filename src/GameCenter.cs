@@ -28,7 +28,7 @@ public class GameCenter : Singleton<GameCenter>, Kernel.IGameOver
 
 		// Unsubscribed in OnDestroy; the static event would otherwise keep calling a destroyed
 		// singleton.
-		EasyMobile.GameServiceManager.UserLoginSucceeded += OnUserLoginSucceeded;
+		GameServiceManager.UserLoginSucceeded += OnUserLoginSucceeded;
 	}
 
 	// Use this for initialization
@@ -65,13 +65,13 @@ public class GameCenter : Singleton<GameCenter>, Kernel.IGameOver
 		{
 			if (Device.HasInternet ())
 			{
-				if (EasyMobile.GameServiceManager.IsInitialized())
+				if (GameServiceManager.IsInitialized())
 				{
 					foreach (Score score in scores.Values)
 					{
 						score.LoadFromLeaderboard();
 					}
-					EasyMobile.GameServiceManager.ShowLeaderboardUI();
+					GameServiceManager.ShowLeaderboardUI();
 				}
 				else
 				{
@@ -105,13 +105,13 @@ public class GameCenter : Singleton<GameCenter>, Kernel.IGameOver
 		{
 			wantsLeaderboard = false;
 
-			EasyMobile.GameServiceManager.ShowLeaderboardUI();
+			GameServiceManager.ShowLeaderboardUI();
 		}
 	}
 
 	private void OnDestroy()
 	{
-		EasyMobile.GameServiceManager.UserLoginSucceeded -= OnUserLoginSucceeded;
+		GameServiceManager.UserLoginSucceeded -= OnUserLoginSucceeded;
 	}
 	#endregion
 
@@ -240,7 +240,7 @@ public class Score
 		}
 
 		// The leaderboard value is a long; the cast truncates values beyond int range.
-		int leaderboardScore = (int)(score.value);
+		int leaderboardScore = (int)score.value;
 
 		// Only update to higher scores
 		if (leaderboardScore > localScore)

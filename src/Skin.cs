@@ -96,7 +96,7 @@ public class Skin : Multiton<Skin>, IPointerDownHandler, IPointerUpHandler, Kern
     public void OnLoadProgression()
     {
         // -1 marks a skin never saved; only then is the default state applied and persisted.
-        int state = PlayerPrefs.GetInt(string.Format("{0} state", Name), (int)(-1));
+        int state = PlayerPrefs.GetInt(string.Format("{0} state", Name), -1);
         if(state==-1)
         {
             Singleton<CustomAnalytics>.i.SendSkinNotUnlocked(Name);

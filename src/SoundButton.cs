@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-[RequireComponent(typeof(UnityEngine.UI.Button))]
+[RequireComponent(typeof(Button))]
 public class SoundButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
 	/// <summary>

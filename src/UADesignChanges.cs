@@ -5,8 +5,8 @@ public class UADesignChanges : MonoBehaviour
 {
   [SerializeField] private Camera targetBackgroundColor;
     private int colorIndex;
-    private UnityEngine.Color[] colors;
-    private UnityEngine.Color startBackgroundColor;
+    private Color[] colors;
+    private Color startBackgroundColor;
     [SerializeField] private Negative negative;
     [SerializeField] private Canvas canvas;
     private int loopDesigns;
@@ -19,9 +19,9 @@ public class UADesignChanges : MonoBehaviour
     [SerializeField] private GameObject backgroundScroller;
     [SerializeField] private Image pauseIcon;
     [SerializeField] private SpriteRenderer ground;
-    private UnityEngine.Color cameraColor;
-    private UnityEngine.Color pauseColor;
-    private UnityEngine.Color groundColor;
+    private Color cameraColor;
+    private Color pauseColor;
+    private Color groundColor;
 
     private void Awake()
     {
@@ -39,7 +39,7 @@ public class UADesignChanges : MonoBehaviour
             "74FFC2"
         };
 
-        colors = new UnityEngine.Color[standardColors.Length];
+        colors = new Color[standardColors.Length];
         for (int i = 0; i < colors.Length; ++i)
             colors[i] = HexToColor(standardColors[i]);
     }
@@ -59,14 +59,14 @@ public class UADesignChanges : MonoBehaviour
             targetBackgroundColor.backgroundColor = startBackgroundColor;
     }
 
-    private static UnityEngine.Color HexToColor(string hex)
+    private static Color HexToColor(string hex)
     {
         // Accepts only six digits with uppercase A–F; lowercase letters fall to float.Parse and
         // throw.
         if (hex.Length != 6)
-            throw new UnityEngine.UnityException("Hexadecimal code must have a length of 6");
+            throw new UnityException("Hexadecimal code must have a length of 6");
 
-        UnityEngine.Color color = new Color(0f, 0f, 0f, 1f);
+        Color color = new Color(0f, 0f, 0f, 1f);
 
         // rgb
         for (int i = 0; i < 3; ++i)

@@ -36,7 +36,7 @@ namespace UnityEngine
 		private Material instance;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public Material material { get { return instance ?? (instance = new Material((Shader)null)); } set { instance = value; } }
+		public Material material { get { return instance ?? (instance = new Material(null)); } set { instance = value; } }
 	}
 
 	public class SpriteRenderer : Renderer
