@@ -16,10 +16,10 @@ public class AppVersion : MonoBehaviour {
 	[SerializeField]
 	private bool resetOnStart;
 
-	public static int unoc;
+	public static int staticUnlockNumberOfChallenges;
 	[SerializeField]
 	private int unlockNumberOfChallenges;
-	private static bool uas;
+	private static bool staticUnlockAllSkins;
 	[SerializeField]
 	private bool unlockAllSkins;
 	[SerializeField]
@@ -126,14 +126,14 @@ public class AppVersion : MonoBehaviour {
 		}
 
 		// Capped at 100 and consumed by Challenge.LoadCompleted.
-		unoc = Mathf.Min(unlockNumberOfChallenges, 100);
-		uas = unlockAllSkins;
+		staticUnlockNumberOfChallenges = Mathf.Min(unlockNumberOfChallenges, 100);
+		staticUnlockAllSkins = unlockAllSkins;
 	}
 
 	public static void UnlockAllSkins()
 	{
 		// Has an effect only in UA builds with unlockAllSkins set.
-		if(staticVersion == Version.Release || !uas) return;
+		if(staticVersion == Version.Release || !staticUnlockAllSkins) return;
 		foreach(Skin s in Skin.Enumerate())
 		{
 			s.Unlock(true);

@@ -289,19 +289,20 @@ public class Challenge : Multiton<Challenge>
 	}
 
 	/// <summary>
-	/// Test builds may force completion: each challenge except "1" takes 2 from unoc for state 3,
-	/// or the last 1 for state 1. With unoc 5, three challenges become 3, 3 and 1.
+	/// Test builds may force completion: each challenge except "1" takes 2 from
+	/// staticUnlockNumberOfChallenges for state 3, or the last 1 for state 1. With 5, three
+	/// challenges become 3, 3 and 1.
 	/// </summary>
 	public void LoadCompleted()
 	{
-		if (AppVersion.IsUA () && name != "1" && AppVersion.unoc > 0) {
-			if (AppVersion.unoc > 1) {
+		if (AppVersion.IsUA () && name != "1" && AppVersion.staticUnlockNumberOfChallenges > 0) {
+			if (AppVersion.staticUnlockNumberOfChallenges > 1) {
 				PlayerPrefs.SetInt(saveID, 3);
-				AppVersion.unoc -= 2;
+				AppVersion.staticUnlockNumberOfChallenges -= 2;
 			}
 			else {
 				PlayerPrefs.SetInt(saveID, 1);
-				AppVersion.unoc--;
+				AppVersion.staticUnlockNumberOfChallenges--;
 			}
 		}
 
@@ -459,39 +460,39 @@ public static class ChallengeParser
 				continue;
 			}
 
-			foreach(System.Xml.XmlNode var in branch.ChildNodes)
+			foreach(System.Xml.XmlNode child in branch.ChildNodes)
 			{
-				switch(var.Name)
+				switch(child.Name)
 				{
 					case "description":
-					chal.description = var.Attributes["value"].Value;
+					chal.description = child.Attributes["value"].Value;
 					break;
 
 					case "saveID":
 					// The prefix makes the PlayerPrefs key "Challenge <value>".
-					chal.saveID = string.Format("Challenge {0}", var.Attributes["value"].Value);
+					chal.saveID = string.Format("Challenge {0}", child.Attributes["value"].Value);
 					break;
 
 					case "scrollSpeed":
-					chal.defaultScrollSpeed = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+					chal.defaultScrollSpeed = float.Parse(child.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "gravity":
-					chal.defaultGravity = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+					chal.defaultGravity = float.Parse(child.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "flapForce":
-					chal.defaultFlapForce = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+					chal.defaultFlapForce = float.Parse(child.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "continue":
-					chal.hasContinue = var.Attributes["value"].Value == "true";
+					chal.hasContinue = child.Attributes["value"].Value == "true";
 					break;
 
 					// The first character is always dropped: "=3" gives Equal 3, any other prefix
 					// such as ">3" gives Greater 3.
 					case "winSwishes":
-					string value = var.Attributes["value"].Value;
+					string value = child.Attributes["value"].Value;
 					if(value[0] == '=')
 						chal.testCondition = Challenge.Condition.Equal;
 					else
@@ -500,27 +501,27 @@ public static class ChallengeParser
 					break;
 
 					case "pixel":
-					chal.pixel = var.Attributes["value"].Value == "true";
+					chal.pixel = child.Attributes["value"].Value == "true";
 					break;
 
 					case "narrow":
-					chal.narrow = var.Attributes["value"].Value == "true";
+					chal.narrow = child.Attributes["value"].Value == "true";
 					break;
 
 					case "gravityCentered":
-					chal.gravityCentered = var.Attributes["value"].Value == "true";
+					chal.gravityCentered = child.Attributes["value"].Value == "true";
 					break;
 
 					case "flapCentered":
-					chal.flapCentered = var.Attributes["value"].Value == "true";
+					chal.flapCentered = child.Attributes["value"].Value == "true";
 					break;
 
 					case "invisible":
-					chal.invisible = var.Attributes["value"].Value == "true";
+					chal.invisible = child.Attributes["value"].Value == "true";
 					break;
 
 					case "mirror":
-					switch(var.Attributes["value"].Value)
+					switch(child.Attributes["value"].Value)
 					{
 						case "horizontal":
 							chal.mirror = Challenge.MirrorMode.Horizontal;
@@ -538,15 +539,15 @@ public static class ChallengeParser
 					break;
 
 					case "timeScale":
-					chal.defaultTimeScale = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+					chal.defaultTimeScale = float.Parse(child.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "finishDistance":
-					chal.finishDistance = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+					chal.finishDistance = float.Parse(child.Attributes["value"].Value, CultureInfo.InvariantCulture);
 					break;
 
 					case "hoop":
-					AbstractHoop hoop = LoadHoop(var);
+					AbstractHoop hoop = LoadHoop(child);
 					chal.AddHoop(hoop);
 					break;
 				}

@@ -10,7 +10,7 @@ public class SkinsMenuButton : Page<MainMenuPage>.Element
 	public override void OnPageShown()
 	{
 		int total = 0;
-		int locked = 0;
+		int unlocked = 0;
 		int newCount = 0;
 
 		foreach (Skin skin in Skin.Enumerate())
@@ -20,16 +20,16 @@ public class SkinsMenuButton : Page<MainMenuPage>.Element
 			// unlocked.
 			if (skin.GetState() == Skin.State.New)
 			{
-				++locked;
+				++unlocked;
 				++newCount;
 			}
 			else if (skin.GetState() > Skin.State.New)
-				++locked;
+				++unlocked;
 		}
 
 		// Throws nothing on zero skins but yields NaN, which fails the <= 0 test and is assigned
 		// as the fill.
-		SetProgression(locked * 1f / total);
+		SetProgression(unlocked * 1f / total);
 		SetNewCount(newCount);
 	}
 
