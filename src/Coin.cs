@@ -4,24 +4,24 @@ using UnityEngine;
 public class Coin : RecyclableMonoBehaviour<Coin>
 {
 	private SpriteRenderer spriteRenderer;
-	private CircleCollider2D cols;
+	private CircleCollider2D circleCollider;
 
 	private void Awake()
 	{
 		spriteRenderer = GetComponent<SpriteRenderer>();
-		cols = GetComponent<CircleCollider2D>();
+		circleCollider = GetComponent<CircleCollider2D>();
 	}
 
 	protected override void OnEnabled()
 	{
 		spriteRenderer.enabled = true;
-		cols.enabled = true;
+		circleCollider.enabled = true;
 	}
 
 	protected override void OnDisabled()
 	{
 		spriteRenderer.enabled = false;
-		cols.enabled = false;
+		circleCollider.enabled = false;
 	}
 
 	/// <summary>
